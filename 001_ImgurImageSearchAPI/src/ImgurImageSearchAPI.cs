@@ -113,7 +113,7 @@ namespace ImgurImageSearchAPI
                 string q = Uri.EscapeDataString(query ?? string.Empty);
 
                 StringBuilder sb = new StringBuilder();
-                sb.Append("https://api.imgur.com/3/gallery/t/" + q);
+                sb.Append((Environment.GetEnvironmentVariable("IMGUR_API_URL") ?? "https://api.imgur.com") + "/3/gallery/t/" + q);
 
                 ImgurJsonData data = null;
                 try

@@ -88,7 +88,7 @@ namespace PixivImageSearchAPI
 					return;
 				}
 				System.Text.StringBuilder URL = new System.Text.StringBuilder();
-				URL.Append("https://public-api.secure.pixiv.net/v1/search/works.json?mode=tag&image_sizes=large&q=");
+				URL.Append((Environment.GetEnvironmentVariable("PIXIV_API_URL") ?? "https://public-api.secure.pixiv.net") + "/v1/search/works.json?mode=tag&image_sizes=large&q=");
 				URL.Append(Query);
 				URL.Append("&per_page=");
 				// The decimal is truncated to int. With the designer range this gives a per_page
@@ -181,7 +181,7 @@ namespace PixivImageSearchAPI
 		{
 			try
 			{
-				System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("https://oauth.secure.pixiv.net/auth/token");
+				System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create((Environment.GetEnvironmentVariable("PIXIV_OAUTH_URL") ?? "https://oauth.secure.pixiv.net") + "/auth/token");
 				req.Method = "POST";
 				req.ContentType = "application/x-www-form-urlencoded";
 
