@@ -111,6 +111,14 @@ public class PluginTests
         Assert.IsTrue(imgur.Failed);
         Assert.IsFalse(imgur.Finished);
 
+        // An error reply that parses but holds no items fails the search too.
+        string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "imgur-error-reply");
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "3/gallery/t"));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "3/gallery/t/sky"), "{\"data\":{\"error\":\"Not found\"},\"success\":false,\"status\":404}");
+        Environment.SetEnvironmentVariable("IMGUR_API_URL", new Uri(dir).AbsoluteUri);
+        try { Assert.IsTrue(Run(new ImgurImageSearchAPI.ImgurImageSearchAPI(), "sky").Failed, "error reply"); }
+        finally { Environment.SetEnvironmentVariable("IMGUR_API_URL", "http://127.0.0.1:" + port); }
+
         Assert.IsTrue(Run(new PixivImageSearchAPI.PixivImageSearchAPI(), "sky").Failed, "empty ID");
 
         // A restarted stand-in has forgotten the session: that search fails, the next signs in again.

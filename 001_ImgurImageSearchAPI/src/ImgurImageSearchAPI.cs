@@ -68,10 +68,10 @@ namespace ImgurImageSearchAPI
 
         List<ImageData> images = new List<ImageData>();
         /// <summary>
-        /// ToArray hands out a separate array, so callers never hold the list that the download
-        /// threads add to.
+        /// ToArray hands out a separate array under the lock the download threads add with, so
+        /// callers never hold the list that they add to.
         /// </summary>
-        public ImageData[] ImageDatas { get { return images.ToArray(); } }
+        public ImageData[] ImageDatas { get { lock (images) return images.ToArray(); } }
 
         /// <summary>
         /// Starting each event with an empty lambda lets the code invoke it directly, with or
@@ -104,7 +104,7 @@ namespace ImgurImageSearchAPI
         {
             // Clearing happens on the calling thread before the task starts, so ImageDatas is
             // empty right after Search returns.
-            images.Clear();
+            lock (images) images.Clear();
             
             Task.Factory.StartNew(() =>
             {
@@ -140,6 +140,9 @@ namespace ImgurImageSearchAPI
                 }
                 catch { OnSearchError(this, EventArgs.Empty); return; }
 
+                // A reply that parses without data or items, such as an error reply, fails the
+                // search like an empty one.
+                if (data == null || data.data == null || data.data.items == null) { OnSearchError(this, EventArgs.Empty); return; }
                 int count = data.data.items.Length;
                 Parallel.For(0, count, (i) =>
                 {
@@ -150,10 +153,15 @@ namespace ImgurImageSearchAPI
                         string link = item.link;
                         // The loop body runs on pool threads, so ImageLoaded handlers may run off
                         // the UI thread.
-                        WebClient wc = new WebClient();
-                        Stream s = wc.OpenRead(link);
-                        Bitmap img = new System.Drawing.Bitmap(s);
-                        s.Close();
+                        // The bitmap keeps reading its stream, so it gets a copy that stays open.
+                        Bitmap img;
+                        using (WebClient wc = new WebClient())
+                        using (Stream s = wc.OpenRead(link))
+                        {
+                            MemoryStream copy = new MemoryStream();
+                            s.CopyTo(copy);
+                            img = new System.Drawing.Bitmap(copy);
+                        }
                         
                         string fmt = GetFileFormat(img);
                         // For a JPEG item, GetFileFormat gives "jpg", so the file name becomes the

@@ -65,21 +65,25 @@ namespace PixivImageSearchAPI
 		#endregion
 
 		///<summary>検索した結果</summary>
-		public ImageData[] ImageDatas { get { return images.ToArray(); } }
+		public ImageData[] ImageDatas { get { lock (images) return images.ToArray(); } }
 
 		///<summary>クエリを指定して画像検索を開始します</summary>
 		public void Search(string query)
 		{
 			// Cleared on the calling thread before the background task starts, so ImageDatas is
 			// empty from this point on.
-			images.Clear();
+			lock (images) images.Clear();
+			// The controls are read here on the UI thread, not on the task. The decimal is truncated
+			// to int; with the designer range this gives a per_page value from 20 to 200.
+			string id = textBox_id.Text, pass = textBox_pass.Text;
+			int count = (int)numericUpDown_count.Value;
 			System.Threading.Tasks.Task.Factory.StartNew(() =>
 			{
 				string Query = System.Web.HttpUtility.UrlEncode(query);
 				// Signs in only when no token or session id is held. A later failed search request
 				// clears both, which forces a new sign-in.
 				if (!(token != null && sessid != null))
-					Login(textBox_id.Text, textBox_pass.Text, out token, out sessid);
+					Login(id, pass, out token, out sessid);
 				// Login returns true even when neither pattern matched, so this null check is the
 				// real test of sign-in success.
 				if (!(token != null && sessid != null))
@@ -91,9 +95,7 @@ namespace PixivImageSearchAPI
 				URL.Append((Environment.GetEnvironmentVariable("PIXIV_API_URL") ?? "https://public-api.secure.pixiv.net") + "/v1/search/works.json?mode=tag&image_sizes=large&q=");
 				URL.Append(Query);
 				URL.Append("&per_page=");
-				// The decimal is truncated to int. With the designer range this gives a per_page
-				// value from 20 to 200.
-				URL.Append((int)numericUpDown_count.Value);
+				URL.Append(count);
 				string Result = null;
 				using (System.Net.WebClient client = new System.Net.WebClient() { Encoding = System.Text.Encoding.UTF8 })
 				{
@@ -143,8 +145,13 @@ namespace PixivImageSearchAPI
 							client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
 							client.Headers[System.Net.HttpRequestHeader.Authorization] = "Bearer " + token;
 							client.Headers[System.Net.HttpRequestHeader.Cookie] = "PHPSESSID=" + sessid;
+							// The bitmap keeps reading its stream, so it gets a copy that stays open.
 							using (var stream = client.OpenRead(url))
-								img = new System.Drawing.Bitmap(stream);
+							{
+								var copy = new System.IO.MemoryStream();
+								stream.CopyTo(copy);
+								img = new System.Drawing.Bitmap(copy);
+							}
 						}
 						string format = GetFileFormat(img);
 						ImageData data2 = new ImageData()
