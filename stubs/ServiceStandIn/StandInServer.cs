@@ -120,7 +120,8 @@ namespace ServiceStandIn
                     int id = int.Parse(Path.GetFileNameWithoutExtension(path));
                     Work work = works.FirstOrDefault(w => w.Id == id);
                     if (work == null) { res.StatusCode = 404; return; }
-                    byte[] picture = Draw(work);
+                    byte[] picture;
+                    lock (drawLock) picture = Draw(work); // libgdiplus text drawing is not thread-safe
                     res.ContentType = "image/" + work.Format;
                     res.OutputStream.Write(picture, 0, picture.Length);
                 }
@@ -149,6 +150,8 @@ namespace ServiceStandIn
             res.ContentType = "application/json; charset=utf-8";
             res.OutputStream.Write(body, 0, body.Length);
         }
+
+        static readonly object drawLock = new object();
 
         static byte[] Draw(Work work)
         {
