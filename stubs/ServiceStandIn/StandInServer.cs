@@ -120,8 +120,7 @@ namespace ServiceStandIn
                     int id = int.Parse(Path.GetFileNameWithoutExtension(path));
                     Work work = works.FirstOrDefault(w => w.Id == id);
                     if (work == null) { res.StatusCode = 404; return; }
-                    byte[] picture;
-                    lock (drawLock) picture = Draw(work); // libgdiplus text drawing is not thread-safe
+                    byte[] picture = Draw(work);
                     res.ContentType = "image/" + work.Format;
                     res.OutputStream.Write(picture, 0, picture.Length);
                 }
@@ -153,9 +152,12 @@ namespace ServiceStandIn
 
         static readonly object drawLock = new object();
 
+        // Requests run on pool threads, and libgdiplus text drawing is not thread-safe, so
+        // pictures are drawn one at a time.
         static byte[] Draw(Work work)
         {
             ImageFormat format = work.Format == "png" ? ImageFormat.Png : work.Format == "gif" ? ImageFormat.Gif : ImageFormat.Jpeg;
+            lock (drawLock)
             using (var bitmap = new Bitmap(work.Width, work.Height))
             using (var g = Graphics.FromImage(bitmap))
             using (var font = new Font(FontFamily.GenericSansSerif, 12))
