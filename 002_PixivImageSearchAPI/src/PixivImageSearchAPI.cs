@@ -154,7 +154,7 @@ namespace PixivImageSearchAPI
 							}
 						}
 						string format = GetFileFormat(img);
-						ImageData data2 = new ImageData()
+						ImageData imageData = new ImageData()
 						{
 							Bitmap = img,
 							FileName = res.title + "." + format,
@@ -165,8 +165,8 @@ namespace PixivImageSearchAPI
 						// the UI thread.
 						lock (images)
 						{
-							images.Add(data2);
-							ImageLoaded(this, new ImageLoadedEventArgs() { Index = images.Count - 1, ImageData = data2 });
+							images.Add(imageData);
+							ImageLoaded(this, new ImageLoadedEventArgs() { Index = images.Count - 1, ImageData = imageData });
 						}
 					}
 					catch
@@ -267,11 +267,11 @@ namespace PixivImageSearchAPI
 		#region イベント
 
 		///<summary>検索に失敗した時に発生します</summary>
-		public event EventHandler SearchError = (param0, param1) => { };
+		public event EventHandler SearchError = (sender, e) => { };
 		///<summary>検索が終了した時に発生します</summary>
-		public event EventHandler SearchFinished = (param0, param1) => { };
+		public event EventHandler SearchFinished = (sender, e) => { };
 		///<summary>画像を取得した時に発生します</summary>
-		public event ImageLoadedEventHandler ImageLoaded = (param0, param1) => { };
+		public event ImageLoadedEventHandler ImageLoaded = (sender, e) => { };
 
 		#endregion
 
