@@ -248,11 +248,16 @@ namespace PixivImageSearchAPI
 				foreach (var info in System.Drawing.Imaging.ImageCodecInfo.GetImageDecoders())
 					if (info.FormatID == img.RawFormat.Guid)
 						if (info.FormatDescription == "BMP")
-							return "bmp"; else if (info.FormatDescription == "JPEG")
-							return "jpg"; else if (info.FormatDescription == "GIF")
-							return "gif"; else if (info.FormatDescription == "TIFF")
-							return "tif"; else if (info.FormatDescription == "PNG")
-							return "png"; else
+							return "bmp";
+						else if (info.FormatDescription == "JPEG")
+							return "jpg";
+						else if (info.FormatDescription == "GIF")
+							return "gif";
+						else if (info.FormatDescription == "TIFF")
+							return "tif";
+						else if (info.FormatDescription == "PNG")
+							return "png";
+						else
 							return info.FormatDescription;
 				return string.Empty;
 			}
